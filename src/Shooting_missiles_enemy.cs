@@ -1,0 +1,94 @@
+using UnityEngine;
+
+/// <summary>
+/// Fires a homing missile after a fixed cooldown plus a random extra delay, only while the player
+/// is in view and range.
+/// </summary>
+public class Shooting_missiles_enemy : MonoBehaviour
+{
+    public GameObject missile;
+    public float attackspeed;
+    public float attackspeed_randomrange;
+    public float attackrange;
+    public float projectilespeed;
+    public float projectilerotationspeed;
+    public float damage;
+    public float projectiletime;
+    public float fov;
+    private float maxattackspeed;
+    private float maxattackspeed_randomrange;
+
+    void Start()
+    {
+        maxattackspeed = attackspeed;
+        maxattackspeed_randomrange = Random.Range(0f, attackspeed_randomrange);
+    }
+
+    void Update()
+    {
+        Vector3 object_direction = GameObject.FindGameObjectWithTag("Player").transform.position - transform.position;
+        Vector3 player_direction = transform.position - GameObject.FindGameObjectWithTag("Player").transform.position;
+
+        // The cooldown counts down every frame, whether or not the player is visible.
+        maxattackspeed -= Time.deltaTime;
+        // Vector3.Angle ranges 0 to 180, so fov is a half-angle, e.g. 30 gives a 60-degree cone.
+        if (maxattackspeed <= 0 && Vector3.Angle(transform.forward, object_direction) <= fov && player_direction.magnitude <= attackrange)
+        {
+            if (Vector3.Angle(transform.forward, object_direction) <= fov && player_direction.magnitude <= attackrange)
+            {
+                // The random extra delay only runs down once the cooldown is over and the player
+                // is targetable.
+                maxattackspeed_randomrange -= Time.deltaTime;
+            }
+            else
+            {
+                maxattackspeed_randomrange = Random.Range(0f, attackspeed_randomrange);//stops it attacking
+            }
+            if (maxattackspeed_randomrange <= 0)
+            {
+                //reset attackspeeds
+                maxattackspeed = attackspeed;
+                maxattackspeed_randomrange = Random.Range(0f, attackspeed_randomrange);
+
+                //get game object
+                GameObject proj = Instantiate(missile);
+                proj.transform.position = this.transform.position;
+                // Aimed at the player's position at firing time; homing steers it after that.
+                proj.transform.rotation = Quaternion.LookRotation(object_direction);
+
+                //give it middling values
+                homing_enemy_missiles missile_scipt = proj.AddComponent<homing_enemy_missiles>();
+                missile_scipt.projectilespeed = projectilespeed;
+                missile_scipt.projectilerotationspeed = projectilerotationspeed;
+                missile_scipt.damage = damage;
+                missile_scipt.DestroyMissile(projectiletime);
+            }
+        }
+    }
+    float p;
+    bool slowed;
+    /// <summary>
+    /// percent scales the timers directly, e.g. 50 halves the cooldown and the random delay. Calls
+    /// made while slowed are ignored.
+    /// </summary>
+    public void Slow(float percent)
+    {
+        if (slowed) {return;}
+        slowed = true;
+        p = percent;
+        attackspeed = attackspeed * percent / 100;
+        attackspeed_randomrange = attackspeed_randomrange * percent / 100;
+        maxattackspeed = maxattackspeed * percent / 100;
+        maxattackspeed_randomrange = maxattackspeed_randomrange * percent / 100;
+        Invoke("Un_Slow", 2f);
+    }
+    void Un_Slow()
+    {
+        slowed = false;
+        // Dividing by the same p restores the values scaled in Slow.
+        attackspeed = attackspeed *100 / p;
+        attackspeed_randomrange = attackspeed_randomrange * 100 / p;
+        maxattackspeed = maxattackspeed * 100 / p;
+        maxattackspeed_randomrange = maxattackspeed_randomrange * 100 / p;
+    }
+}
