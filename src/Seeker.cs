@@ -7,9 +7,13 @@ public class Seeker : MonoBehaviour
     public float speed;
 
     /// <summary>
-    /// The player's position is captured once, so the seeker heads for where the player was.
+    /// The player's position is captured once, in Awake, so the seeker heads for where the player was.
     /// </summary>
-    private Vector3 target = GameObject.FindGameObjectWithTag("Player").transform.position;
+    private Vector3 target;
+    private void Awake()
+    {
+        target = GameObject.FindGameObjectWithTag("Player").transform.position;
+    }
     private void FixedUpdate()
     {
         // Moves only while within distance of that captured point.

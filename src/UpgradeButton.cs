@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using static Static;
-using Missions;
+using static Missions;
 
 /// <summary>
 /// Drives one upgrade row. Child nr+1 is the button for upgrade.values[nr], so child nr+2 is the

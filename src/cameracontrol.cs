@@ -36,7 +36,7 @@ public class cameracontrol : MonoBehaviour
         }
 
         //ScrollWheel Call
-        if (Input.GetAxis("ScrollWeel") < 0)
+        if (Input.GetAxis("Mouse ScrollWheel") < 0)
         {
             // Each scroll frame moves one unit, held within minscroll..maxscroll (8 to 15 by
             // default); the start value of 10 lies inside.
@@ -46,7 +46,7 @@ public class cameracontrol : MonoBehaviour
                 distance = maxscroll;
             }
         }
-        else if (Input.GetAxis("ScrollWeel") > 0)
+        else if (Input.GetAxis("Mouse ScrollWheel") > 0)
         {
             distance--; //Zoom in
             if (distance < minscroll)
