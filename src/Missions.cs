@@ -55,9 +55,9 @@ public class Missions : MonoBehaviour
                     // The target scales by ideal_time over the time taken. Target 10 done in 150s
                     // against an ideal of 300 gives 20. A curent_time of zero divides by zero.
                     c.target = m.target * c.ideal_time / m.curent_time;
-                    // Random.Range(0f, 30f) is a multiplier, not a percentage, so the target can
-                    // grow up to about 31 times. The cast truncates the added part only.
-                    c.target += (int)(Random.Range(0f, 30f) * c.target);
+                    // Random.Range(0f, 30f) is a percentage, so the target grows by up to 30%.
+                    // The cast truncates the added part only.
+                    c.target += (int)(Random.Range(0f, 30f) / 100f * c.target);
 
                     return;
                 }
@@ -117,7 +117,7 @@ public class Missions : MonoBehaviour
                     c.reward += (c.reward * c.times_completed) * 1f / 100f;
 
                     c.target = m.target * c.ideal_time / m.curent_time;
-                    c.target += (int)(Random.Range(0f, 30f) * c.target);
+                    c.target += (int)(Random.Range(0f, 30f) / 100f * c.target);
 
                     return;
                 }
@@ -258,7 +258,7 @@ public class Missions : MonoBehaviour
                     c.reward += (c.reward * c.times_completed) * 1f / 100f;
 
                     c.target = m.target * c.ideal_time / m.curent_time;
-                    c.target += (int)(Random.Range(0f, 30f) * c.target);
+                    c.target += (int)(Random.Range(0f, 30f) / 100f * c.target);
 
                     return;
                 }

@@ -150,9 +150,8 @@ public class Static : MonoBehaviour
 
         public void Add_Time(float time)
         {
-            // Time counts only until actual goes past target. Add_Target clamps actual to target,
-            // so time keeps running after completion too.
-            if (actual <= target)
+            // Time counts only until actual reaches target, where Add_Target clamps it.
+            if (actual < target)
                 curent_time += time;
         }
 

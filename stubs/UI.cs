@@ -2,6 +2,7 @@
 // asset types the game's scripts name. Nothing is drawn: the components hold what a screen would show.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -15,18 +16,42 @@ namespace UnityEngine
         public delegate void UnityAction();
         public delegate void UnityAction<T0>(T0 arg0);
 
-        public class UnityEvent
+        /// <summary>Listeners added in code, and persistent ones (a target, a method name and its
+        /// arguments) as a scene or prefab stores them; a copy of a prefab calls its own copies.</summary>
+        public abstract class UnityEventBase
+        {
+            internal List<(Object target, string method, object[] args)> persistent = new List<(Object, string, object[])>();
+
+            public void AddPersistentListener(Object target, string methodName, params object[] args) =>
+                persistent.Add((target, methodName, args));
+
+            internal UnityEventBase CopyFor(Dictionary<Object, Object> map)
+            {
+                UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
+                foreach (var p in persistent)
+                    copy.persistent.Add((map.TryGetValue(p.target, out Object t) ? t : p.target, p.method, p.args));
+                return copy;
+            }
+
+            protected void CallPersistent()
+            {
+                foreach (var p in persistent.ToArray())
+                    p.target.GetType().GetMethod(p.method, p.args.Select(a => a.GetType()).ToArray()).Invoke(p.target, p.args);
+            }
+        }
+
+        public class UnityEvent : UnityEventBase
         {
             readonly List<UnityAction> listeners = new List<UnityAction>();
             public void AddListener(UnityAction call) => listeners.Add(call);
-            public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+            public void Invoke() { CallPersistent(); foreach (UnityAction a in listeners.ToArray()) a(); }
         }
 
-        public class UnityEvent<T0>
+        public class UnityEvent<T0> : UnityEventBase
         {
             readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
             public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-            public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+            public void Invoke(T0 arg0) { CallPersistent(); foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
         }
     }
 
