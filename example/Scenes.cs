@@ -99,11 +99,7 @@ public static partial class Scenes
             MakeButton(data.researchh[i].name, tree, data.researchh[i].name).onClick.AddPersistentListener(research, "Change", i);
 
         // Missions: an entry per mission (name, target, reward, collect).
-        GameObject mission = Prefab("Mission", true);
-        foreach (string part in new[] { "name", "target", "reward" })
-            Text(part, mission.transform);
-        MakeButton("collect", mission.transform, "Collect");
-        Ui("Missions", canvas, 200, 300).AddComponent<Missions_Display>().mission_template = mission;
+        Ui("Missions", canvas, 200, 300).AddComponent<Missions_Display>().mission_template = MissionTemplate();
 
         TextsScript texts = Ui("Texts", canvas).AddComponent<TextsScript>();
         texts.money = Text("Money", texts.transform);

@@ -16,8 +16,9 @@ public class AdjustTimeScale : MonoBehaviour
     {
         if(Input.GetAxis("Mouse ScrollWheel")>0f)
         {
-            // Increases stop near 1. Rounding the text to 2 places hides float drift.
-            if(Time.timeScale<1f)
+            // Increases stop near 1; the bound sits half a step lower, as float drift leaves 1 just
+            // under 1f. Rounding the text to 2 places hides the drift.
+            if(Time.timeScale<0.95f)
                 Time.timeScale +=0.1f;
             // The physics step scales with the time scale to keep the same steps per real second;
             // 0.5 gives 0.01.
@@ -28,8 +29,8 @@ public class AdjustTimeScale : MonoBehaviour
         }
         else if(Input.GetAxis("Mouse ScrollWheel")<0f)
         {
-            // The lowest value reached is about 0.1.
-            if(Time.timeScale>=0.2f)
+            // The lowest value reached is about 0.1; the bound sits half a step higher for the drift.
+            if(Time.timeScale>0.15f)
                 Time.timeScale -=0.1f;
             Time.fixedDeltaTime = 0.02f * Time.timeScale;
             

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -28,6 +29,9 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Clone(original, parent, null);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) =>
             Engine.Clone(original, null, (position, rotation));
+
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         // Takes effect at the end of the frame, or t seconds of scaled time later.
         public static void Destroy(Object obj, float t = 0f)

@@ -148,15 +148,17 @@ namespace UnityEngine
             }
 
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+            Vector3[] mins = all.Select(c => c.min).ToArray(), maxs = all.Select(c => c.max).ToArray();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    Rigidbody ra = a.attachedRigidbody, rbB = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rbB = bodies[j];
                     if ((ra == null && rbB == null) || ra == rbB || ignored[a.gameObject.layer, b.gameObject.layer])
                         continue;
-                    Vector3 lo = new Vector3(Math.Max(a.min.x, b.min.x), Math.Max(a.min.y, b.min.y), Math.Max(a.min.z, b.min.z));
-                    Vector3 hi = new Vector3(Math.Min(a.max.x, b.max.x), Math.Min(a.max.y, b.max.y), Math.Min(a.max.z, b.max.z));
+                    Vector3 lo = new Vector3(Math.Max(mins[i].x, mins[j].x), Math.Max(mins[i].y, mins[j].y), Math.Max(mins[i].z, mins[j].z));
+                    Vector3 hi = new Vector3(Math.Min(maxs[i].x, maxs[j].x), Math.Min(maxs[i].y, maxs[j].y), Math.Min(maxs[i].z, maxs[j].z));
                     if (hi.x <= lo.x || hi.y <= lo.y || hi.z <= lo.z)
                         continue;
                     var key = a.id < b.id ? (a, b) : (b, a);
@@ -173,6 +175,7 @@ namespace UnityEngine
                     }
                     Vector3 va = ra ? ra.velocity : Vector3.zero, vb = rbB ? rbB.velocity : Vector3.zero;
                     Separate(a, ra, b, rbB, hi - lo);
+                    (mins[i], maxs[i], mins[j], maxs[j]) = (a.min, a.max, b.min, b.max);
                     string message = begun ? "OnCollisionEnter" : "OnCollisionStay";
                     Tell(a, message, new Collision(b, va - vb));
                     Tell(b, message, new Collision(a, vb - va));

@@ -9,7 +9,7 @@ public class HealthTests
     [Fact]
     public void Shield_regenerates_to_its_cap_takes_damage_first_and_death_explodes()
     {
-        Engine.Scene("Empty", () => { });
+        World.Menu();
         Engine.Start("Empty");
         GameObject explosion = Engine.Asset(new GameObject("Explosion"));
         Health health = new GameObject("Drone").AddComponent<Health>();

@@ -135,7 +135,7 @@ public class MenuTests
         Change_Scene_Button scene = Find("Side Menu").GetComponent<Change_Scene_Button>();
         Scenes.Click(Button(Find("Play")));
         Assert.True(File.Exists(Path.Combine(dir, "saves.dat")));
-        Assert.Null(GameObject.Find("EventSystem"));
+        Assert.NotNull(GameObject.Find("World"));
 
         scene.Change_Scene("Menu");
         Assert.Null(GameObject.Find("EventSystem"));

@@ -5,10 +5,20 @@ using UnityEngine.UI;
 // Starts the host's scenes afresh for a test: a new save folder, the game's statics reset.
 public static class World
 {
-    static World() => Scenes.Register();
+    static World()
+    {
+        Scenes.Register();
+        Engine.Scene("Empty", () => { });
+        // log.cs writes to the desktop: a temporary home keeps it out of the real one.
+        string home = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(Path.Combine(home, "Desktop"));
+        System.Environment.SetEnvironmentVariable("HOME", home);
+    }
 
     public static string Menu(string saves = null)
     {
+        // The last test's scene goes first: a player's removal saves into the folder of its own run.
+        Engine.Start("Empty");
         string dir = Directory.CreateTempSubdirectory().FullName;
         Application.persistentDataPath = dir;
         if (saves != null)
@@ -24,6 +34,36 @@ public static class World
         Scenes.Frames(2);
         return dir;
     }
+
+    // The Menu, then the play button: the Game scene, after its first frames.
+    public static GameObject Game(System.Action before = null)
+    {
+        Menu();
+        before?.Invoke();
+        UnityEngine.Random.InitState(11);
+        Scenes.Click(Button(Find("Play")));
+        Scenes.Frames(2);
+        return GameObject.FindGameObjectWithTag("Player");
+    }
+
+    public static void Press(KeyCode key, int frames = 1)
+    {
+        Input.Press(key);
+        Scenes.Frames(frames);
+        Input.Release(key);
+    }
+
+    public static void Research(int index, bool select = false)
+    {
+        Static.research[index].level = 1;
+        Static.research[index].selected = select;
+    }
+
+    public static object Call(object target, string method, params object[] args) =>
+        target.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, args);
+
+    public static T Field<T>(object target, string field) =>
+        (T)target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 
     public static Transform Find(string name) => GameObject.Find(name).transform;
     public static Button Button(Transform t) => t.GetComponent<Button>();
