@@ -76,9 +76,9 @@ public static partial class Scenes
         Physics.IgnoreLayerCollision(EnemyLayer, EnemyMissileLayer);
         Physics.IgnoreLayerCollision(EnemyMissileLayer, EnemyMissileLayer);
 
-        Solid(new GameObject("Start Platform"), new Vector3(6, 1, 6), "Platform");
-        GameObject shadow = Solid(new GameObject("Shadow Platform"), new Vector3(10, 0.5f, 10), "Platform", ShadowLayer);
-        shadow.transform.position = new Vector3(0, 5, 0);
+        Solid(new GameObject("Start Platform"), new Vector3(6, 1, 20), "Platform");
+        GameObject shadow = Solid(new GameObject("Shadow Platform"), new Vector3(6, 0.5f, 6), "Platform", ShadowLayer);
+        shadow.transform.position = new Vector3(0, 3, 7);
 
         GameObject explosion = Prefab("Explosion", false);
         explosion.AddComponent<Destroy>();
@@ -88,7 +88,7 @@ public static partial class Scenes
         GameObject laser = Prefab("Laser", false);
         laser.AddComponent<LineRenderer>();
         GameObject enemyMissile = Solid(Prefab("Enemy Missile", false), Vector3.one * 0.3f, "EnemyMissile", EnemyMissileLayer);
-        Body(enemyMissile, 0.1f, false);
+        Body(enemyMissile, 0.01f, false);
         Child("SmokeEffect", enemyMissile, Vector3.zero).AddComponent<ParticleSystem>();
 
         world_generator world = new GameObject("World").AddComponent<world_generator>();
@@ -107,7 +107,7 @@ public static partial class Scenes
         {
             GameObject fighter = Drone("Attack Drone" + n, n, explosion);
             Shooting_missiles_enemy gun = fighter.AddComponent<Shooting_missiles_enemy>();
-            (gun.missile, gun.attackspeed, gun.attackspeed_randomrange, gun.attackrange, gun.fov) = (enemyMissile, 3, 1, 40, 60);
+            (gun.missile, gun.attackspeed, gun.attackspeed_randomrange, gun.attackrange, gun.fov) = (enemyMissile, 5, 2, 30, 60);
             (gun.projectilespeed, gun.projectilerotationspeed, gun.damage, gun.projectiletime) = (12, 1, 5 * n, 5);
             world.fighters.Add(fighter);
 

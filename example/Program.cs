@@ -17,10 +17,24 @@ public static class Program
         Directory.CreateDirectory(Application.persistentDataPath);
         Say("saves.dat: " + Path.Combine(Application.persistentDataPath, "saves.dat"));
         Register();
+        UnityEngine.Random.InitState(1);
         Engine.Start("Menu");
         Frames(2);
         MenuPart();
         GamePart();
+        Weapons();
+        Hazard();
+        PauseAndQuit();
+        Texts();
+        ResearchLockOn();
+        if (Static.Find_Tech_Value("LockOn") == 1)
+        {
+            Say("== Play again, with lock-on");
+            Click(GameObject.Find("Play").GetComponent<Button>());
+            Frames(2);
+            Weapons();
+            PauseAndQuit();
+        }
     }
 
     static GameObject Player => GameObject.FindGameObjectWithTag("Player");
@@ -54,7 +68,7 @@ public static class Program
         Say("  " + Where());
         Say("Brake with Left Shift:");
         Hold(KeyCode.LeftShift, 25, i => i % 8 == 0);
-        Say("Thrust with Space until the energy runs out (the shadow platform above stops the climb):");
+        Say("Thrust with Space until the energy runs out:");
         Hold(KeyCode.Space, 160, i => i % 20 == 0);
         Say("Energy recharges:");
         Frames(100);
@@ -70,6 +84,8 @@ public static class Program
         }
         Input.ReleaseMouse(1);
         Say($"  camera at {camera.position}, {Vector3.Distance(camera.position, Player.transform.position):F1} from the player");
+        Turn(-40, 0);
+        Say($"  and back: camera at {camera.position}");
         for (int i = 0; i < 3; i++)
         {
             Input.SetAxis("Mouse ScrollWheel", -0.1f);
@@ -83,12 +99,17 @@ public static class Program
         }
         Say($"Scroll up three times: camera {Vector3.Distance(camera.position, Player.transform.position):F1} from the player, {Label(GameObject.Find("Time Scale").transform)}");
 
-        Say("Hold Left Ctrl and thrust through the shadow platform (layer 13):");
+        Say("The session puts the player on the shadow platform (layer 13):");
+        Player.transform.position = GameObject.Find("Shadow Platform").transform.position + new Vector3(0, 1, 0);
+        Frames(10);
+        Say("  " + Where());
         Input.Press(KeyCode.LeftControl);
-        Hold(KeyCode.Space, 100, i => i % 25 == 0);
+        Frames(40);
         Input.Release(KeyCode.LeftControl);
-        Frames(100);
-        Say("  released, after landing: " + Where());
+        Say("  Left Ctrl held for 0.8 s, it falls through to the start platform: " + Where());
+        Hold(KeyCode.S, 70);
+        Hold(KeyCode.LeftShift, 60);
+        Say("  S walks it back out from under, Left Shift stops it: " + Where());
 
         Say("Escape pauses:");
         Input.Press(KeyCode.Escape);
@@ -100,7 +121,12 @@ public static class Program
         Engine.Step();
         Input.Release(KeyCode.Escape);
         Say($"Escape again resumes: time scale {Time.timeScale}, pause menu shown {GameObject.Find("Pause").transform.GetChild(0).gameObject.activeSelf}");
+    }
 
+    static void PauseAndQuit()
+    {
+        if (!Player)
+            return;
         Say("Pause and quit to the menu:");
         Input.Press(KeyCode.Escape);
         Engine.Step();
@@ -108,6 +134,153 @@ public static class Program
         Click(GameObject.Find("Pause Panel").transform.Find("Quit").GetComponent<Button>());
         Frames(2);
         Say($"  back in the menu: {GameObject.Find("EventSystem") != null}, time scale {Time.timeScale}");
+    }
+
+    // The nearest drone on screen that a ray under the mouse reaches first.
+    static GameObject Target() => UnityEngine.Object.FindObjectsOfType<Rewards>()
+        .OrderBy(d => Vector3.Distance(d.transform.position, Player.transform.position)).Select(d => d.gameObject)
+        .FirstOrDefault(d =>
+        {
+            Vector3 p = Camera.main.WorldToScreenPoint(d.transform.position);
+            if (p.z <= 0 || p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height)
+                return false;
+            RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(p), 90);
+            return hits.Length > 0 && hits[0].transform.IsChildOf(d.transform);
+        });
+
+    static void Turn(float x, float y)
+    {
+        Input.PressMouse(1);
+        Input.SetAxis("Mouse X", x);
+        Input.SetAxis("Mouse Y", y);
+        Engine.Step();
+        Input.ReleaseMouse(1);
+    }
+
+    // The mouse on the target, once it holds still (up to two seconds).
+    static void Aim(GameObject target)
+    {
+        for (int i = 0; i < 100 && target && target.GetComponent<Enemy_Movement>().ismoving; i++)
+            Engine.Step();
+        if (target)
+            Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
+    }
+
+    static void Lock(GameObject target)
+    {
+        Aim(target);
+        Input.Press(KeyCode.T);
+        Engine.Step();
+        Input.Release(KeyCode.T);
+        Engine.Step();
+    }
+
+    static string Life(Health h) => h ? $"HP {h.GetHealth():F1}, shield {h.GetShield():F1}" : "destroyed";
+
+    static void Weapons()
+    {
+        Say("== Weapons");
+        Turn(0, 5);
+        GameObject drone = null;
+        for (int turn = 0; turn < 24 && !(drone = Target()); turn++)
+            Turn(3.75f, 0);
+        if (!drone)
+        {
+            Say("No drone in sight.");
+            return;
+        }
+        Health health = drone.GetComponent<Health>();
+        Static.Cube cube = Static.cubes.cubes[Static.cubes.selected];
+        int money = Static.Money;
+        Say($"Target {drone.name} at {drone.transform.position}, {Vector3.Distance(drone.transform.position, Player.transform.position):F0} m away: {Life(health)}");
+        LockOn lockOn = Player.GetComponent<LockOn>();
+        Lock(drone);
+        Say(lockOn ? $"T over {drone.name}: {lockOn.targets.Count} locked, lock-on panel shown {GameObject.Find("HUD").transform.Find("LockOn").gameObject.activeSelf}"
+            : "T: nothing locks without the LockOn research.");
+        if (Player.GetComponent<Laser>())
+        {
+            Frames(25);
+            Say($"Laser: {UnityEngine.Object.FindObjectsOfType<LineRenderer>().Length} beam(s); {drone.name} {Life(health)}");
+        }
+        for (int shot = 1; shot <= 8 && health && Player; shot++)
+        {
+            Frames(25);
+            Lock(drone);
+            Input.PressMouse(0);
+            Engine.Step();
+            Input.ReleaseMouse(0);
+            Say($"  left click {shot}: {UnityEngine.Object.FindObjectsOfType<homing_missiles>().Length} missile(s) flying");
+            Frames(25);
+            Say($"  {drone.name}: {Life(health)}");
+        }
+        if (!Player)
+        {
+            Say("The player is gone: the game is back in the menu.");
+            return;
+        }
+        if (!health)
+            Say($"Killed: money {money} -> {Static.Money}, cube level {cube.level}, xp {cube.xp}; missions: " +
+                string.Join("; ", Static.active_missions.Select(m => $"{m.name} {m.actual:F0}/{m.target}")));
+
+        GameObject next = UnityEngine.Object.FindObjectsOfType<Rewards>().Select(d => d.gameObject)
+            .OrderBy(d => Vector3.Distance(d.transform.position, Player.transform.position)).FirstOrDefault();
+        if (Player.GetComponent<AoE_Damage>() is AoE_Damage aoe && next)
+        {
+            Say($"Area damage: the session puts the player {aoe.range - 1:F0} m from {next.name}, for 0.2 s");
+            Vector3 back = Player.transform.position;
+            Player.transform.position = next.transform.position + new Vector3(aoe.range - 1, 0, 0);
+            Frames(10);
+            Player.transform.position = back;
+            Player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            Say($"  {next.name}: {Life(next.GetComponent<Health>())}, speed {next.GetComponent<Enemy_Movement>().speed}");
+        }
+        if (Player.GetComponent<Invincibility>() is Invincibility shield)
+        {
+            Input.Press(KeyCode.LeftShift);
+            int frames = 0;
+            for (; frames < 400 && !Player.transform.Find(shield.shieldTemplate.name + "(Clone)"); frames++)
+                Engine.Step();
+            Input.Release(KeyCode.LeftShift);
+            Say($"Left Shift held: the invincibility shield rose after {frames * 0.02f:F1} s");
+        }
+        if (Player.GetComponent<Health>().max_shield > 0)
+            Say("Shield research: " + Show(GameObject.Find("HUD").transform.Find("Shield")));
+    }
+
+    // The session drops the player onto the nearest lava platform.
+    static void Hazard()
+    {
+        Lava lava = UnityEngine.Object.FindObjectsOfType<Lava>().OrderBy(l => l.transform.position.y).FirstOrDefault();
+        if (!lava || !Player)
+            return;
+        Say($"== Hazard: the player is dropped onto {lava.name} at {lava.transform.position}");
+        Player.transform.position = lava.transform.position + new Vector3(0, 1, 0);
+        Player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Say("  " + Hud());
+        Frames(50);
+        Say("  after a second: " + Hud());
+    }
+
+    static void ResearchLockOn()
+    {
+        Say("== Menu again: collect what is done, research lock-on");
+        Transform list = GameObject.Find("Missions").transform;
+        for (int i = 0; i < list.childCount; i++)
+            if (list.GetChild(i).Find("collect").GetComponent<Button>().interactable)
+            {
+                Say("  collect: " + Show(list.GetChild(i)));
+                Click(list.GetChild(i).Find("collect").GetComponent<Button>());
+                Engine.Step();
+                i = -1;
+            }
+        Texts();
+        Click(GameObject.Find("Research Tree").transform.Find("LockOn").GetComponent<Button>());
+        Click(GameObject.Find("Research Button").GetComponent<Button>());
+        Toggle select = GameObject.Find("Select").GetComponent<Toggle>();
+        if (select.interactable && !select.isOn)
+            select.isOn = true;
+        Engine.Step();
+        Say("  LockOn: " + Show(GameObject.Find("Research Panel").transform).Split(" | Research")[0] + $", selected {select.isOn}");
         Texts();
     }
 

@@ -237,8 +237,8 @@ public class homing_missiles : MonoBehaviour
         }
 
         // With no piercing, remaining starts at 0 and becomes -1 on the first platform, so the
-        // missile is destroyed.
-        if(penetration.remaining <= 0)
+        // missile is destroyed; with n it passes n platforms.
+        if(penetration.remaining < 0)
             Destroy(gameObject);
     }
 

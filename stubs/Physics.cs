@@ -314,6 +314,14 @@ namespace UnityEngine
             Vector3 local = new Vector3((2 * pos.x / Screen.width - 1) * t * Screen.width / Screen.height, (2 * pos.y / Screen.height - 1) * t, 1);
             return new Ray(transform.position, transform.rotation * local);
         }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float t = MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            Vector3 local = transform.rotation.inverse * (position - transform.position);
+            return new Vector3((local.x / local.z / t * Screen.height / Screen.width + 1) * Screen.width / 2,
+                (local.y / local.z / t + 1) * Screen.height / 2, local.z);
+        }
     }
 
     public enum KeyCode { None, Space, Escape, A, D, S, T, W, LeftShift, LeftControl }

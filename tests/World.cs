@@ -53,6 +53,31 @@ public static class World
         Input.Release(key);
     }
 
+    public static world_generator Generator => GameObject.Find("World").GetComponent<world_generator>();
+
+    // A copy of one of the world's prefabs, placed as world_generator places them.
+    public static GameObject Spawn(GameObject prefab, Vector3 position) => Object.Instantiate(prefab, position, Quaternion.identity);
+
+    public static void AimAt(Vector3 position) => Input.mousePosition = Camera.main.WorldToScreenPoint(position);
+
+    public static void LeftClick()
+    {
+        Input.PressMouse(0);
+        Engine.Step();
+        Input.ReleaseMouse(0);
+    }
+
+    // The generated drones and platforms leave the scene quietly: no messages, no rewards.
+    public static void Quiet()
+    {
+        foreach (Rewards drone in Object.FindObjectsOfType<Rewards>())
+            drone.gameObject.SetActive(false);
+        foreach (Values platform in Object.FindObjectsOfType<Values>())
+            platform.gameObject.SetActive(false);
+    }
+
+    public static float Life(GameObject drone) => drone.GetComponent<Health>().GetHealth() + drone.GetComponent<Health>().GetShield();
+
     public static void Research(int index, bool select = false)
     {
         Static.research[index].level = 1;
