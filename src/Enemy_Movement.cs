@@ -23,8 +23,8 @@ public class Enemy_Movement : MonoBehaviour
         // The repeat rate is read once here; later changes to moveinterval do not alter it.
         InvokeRepeating("Call_Movement", 0, moveinterval);
 
-        // Max bounds become absolute. Min x and z are stored offset and negated back in Movement,
-        // e.g. spawn x 10 with minx 3 stores -7 and tests against 7.
+        // Max bounds become absolute. Min x, y and z are stored offset and negated back in
+        // Movement, e.g. spawn x 10 with minx 3 stores -7 and tests against 7.
         maxx += transform.position.x;
         minx -= transform.position.x;
         maxy += transform.position.y;
@@ -92,7 +92,7 @@ public class Enemy_Movement : MonoBehaviour
             moveto = new Vector3(rangex,rangey,rangez).normalized;
             moveto *= Random.Range(minmovedistance, maxmovedistance);
             moveto = moveto + transform.position;
-        } while (moveto.y > maxy || moveto.y < miny || moveto.y < -1 || Blocked() || moveto.x > maxx || moveto.x < (minx*-1) || moveto.z > maxz || moveto.z < (minz * -1));
+        } while (moveto.y > maxy || moveto.y < (miny*-1) || moveto.y < -1 || Blocked() || moveto.x > maxx || moveto.x < (minx*-1) || moveto.z > maxz || moveto.z < (minz * -1));
         ismoving = true;
     }
     float p;

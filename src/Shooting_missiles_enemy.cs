@@ -68,27 +68,27 @@ public class Shooting_missiles_enemy : MonoBehaviour
     float p;
     bool slowed;
     /// <summary>
-    /// percent scales the timers directly, e.g. 50 halves the cooldown and the random delay. Calls
-    /// made while slowed are ignored.
+    /// percent is the share of normal speed kept, so the timers grow by 100 / percent, e.g. 50
+    /// doubles the cooldown and the random delay. Calls made while slowed are ignored.
     /// </summary>
     public void Slow(float percent)
     {
         if (slowed) {return;}
         slowed = true;
         p = percent;
-        attackspeed = attackspeed * percent / 100;
-        attackspeed_randomrange = attackspeed_randomrange * percent / 100;
-        maxattackspeed = maxattackspeed * percent / 100;
-        maxattackspeed_randomrange = maxattackspeed_randomrange * percent / 100;
+        attackspeed = attackspeed * 100 / percent;
+        attackspeed_randomrange = attackspeed_randomrange * 100 / percent;
+        maxattackspeed = maxattackspeed * 100 / percent;
+        maxattackspeed_randomrange = maxattackspeed_randomrange * 100 / percent;
         Invoke("Un_Slow", 2f);
     }
     void Un_Slow()
     {
         slowed = false;
-        // Dividing by the same p restores the values scaled in Slow.
-        attackspeed = attackspeed *100 / p;
-        attackspeed_randomrange = attackspeed_randomrange * 100 / p;
-        maxattackspeed = maxattackspeed * 100 / p;
-        maxattackspeed_randomrange = maxattackspeed_randomrange * 100 / p;
+        // Multiplying by the same p restores the values scaled in Slow.
+        attackspeed = attackspeed * p / 100;
+        attackspeed_randomrange = attackspeed_randomrange * p / 100;
+        maxattackspeed = maxattackspeed * p / 100;
+        maxattackspeed_randomrange = maxattackspeed_randomrange * p / 100;
     }
 }
