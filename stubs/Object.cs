@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -12,8 +11,8 @@ namespace UnityEngine
     {
         string objectName;
         internal bool destroyed;
-        internal readonly int id = ++lastId;
-        static int lastId;
+        internal int id = ++lastId;
+        internal static int lastId;
 
         public virtual string name { get => objectName; set => objectName = value; }
 
@@ -36,8 +35,8 @@ namespace UnityEngine
         // Takes effect at the end of the frame, or t seconds of scaled time later.
         public static void Destroy(Object obj, float t = 0f)
         {
-            if (Alive(obj))
-                Engine.destroys.Add((obj, Time.time + t));
+            if (obj is GameObject go && Alive(go))
+                Engine.destroys.Add((go, Time.time + t));
         }
     }
 
@@ -55,13 +54,12 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool inScene, asset;
+        internal bool inScene;
         bool active = true;
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Transform transform { get; }
-        public override string name { get; set; }
 
         public GameObject(string name, params Type[] types)
         {
@@ -76,7 +74,6 @@ namespace UnityEngine
                     AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -84,10 +81,9 @@ namespace UnityEngine
         {
             if (active == value)
                 return;
-            bool before = activeInHierarchy;
             active = value;
-            if (before != activeInHierarchy && inScene && !Engine.loading)
-                Engine.Activate(this, value);
+            if (value && activeInHierarchy && inScene && !Engine.loading)
+                Engine.Wake(this);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -154,26 +150,14 @@ namespace UnityEngine
         {
             Component c = (Component)MemberwiseClone();
             c.gameObject = owner;
+            c.id = ++lastId;
             return c;
         }
     }
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
-
-        public bool enabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled == value)
-                    return;
-                isEnabled = value;
-                if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy)
-                    Engine.Send(mb, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -264,13 +248,7 @@ namespace UnityEngine
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) =>
             rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self)
-                localRotation = localRotation * Quaternion.Euler(eulers);
-            else
-                rotation = Quaternion.Euler(eulers) * rotation;
-        }
+        public void Rotate(Vector3 eulers, Space relativeTo) => localRotation = localRotation * Quaternion.Euler(eulers);
     }
 
     public class RectTransform : Transform

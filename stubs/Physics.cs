@@ -12,7 +12,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger { get; set; }
-        public bool enabled { get; set; } = true;
 
         public Rigidbody attachedRigidbody
         {
@@ -44,7 +43,6 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
         public float sleepThreshold { get; set; } = 0.005f;
 
         // Force: divided by mass, over one fixed step. VelocityChange: added as it is.
@@ -72,7 +70,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform { get; internal set; }
-        public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
     }
@@ -95,7 +92,7 @@ namespace UnityEngine
 
         static IEnumerable<Collider> Live() => Engine.objects
             .Where(g => !g.destroyed && g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            .SelectMany(g => g.components.OfType<Collider>()).ToList();
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) => Live().Where(c =>
         {
@@ -130,7 +127,7 @@ namespace UnityEngine
                 }
                 bool inside = o.x > lo.x && o.x < hi.x && o.y > lo.y && o.y < hi.y && o.z > lo.z && o.z < hi.z;
                 if (!miss && !inside)
-                    hits.Add(new RaycastHit { transform = c.transform, collider = c, point = o + d * near, distance = near });
+                    hits.Add(new RaycastHit { transform = c.transform, point = o + d * near, distance = near });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
@@ -140,7 +137,7 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             List<Collider> all = Live().ToList();
-            foreach (Rigidbody rb in all.Select(c => c.attachedRigidbody).Where(rb => rb != null && !rb.isKinematic).Distinct())
+            foreach (Rigidbody rb in all.Select(c => c.attachedRigidbody).Where(rb => rb != null).Distinct())
             {
                 if (rb.useGravity)
                     rb.velocity += new Vector3(0, -9.81f, 0) * dt;
@@ -184,13 +181,11 @@ namespace UnityEngine
             contacts.UnionWith(now);
         }
 
-        // Moves the free body (or both, half each) out along the shallowest axis; velocity along
-        // that axis becomes the pair's common one, or 0 against a fixed collider.
+        // Moves the body (or both, half each) out along the shallowest axis; velocity along that
+        // axis becomes the pair's common one, or 0 against a collider without a body.
         static void Separate(Collider a, Rigidbody ra, Collider b, Rigidbody rb, Vector3 depth)
         {
-            bool freeA = ra && !ra.isKinematic, freeB = rb && !rb.isKinematic;
-            if (!freeA && !freeB)
-                return;
+            bool freeA = ra, freeB = rb;
             int axis = depth.x <= depth.y && depth.x <= depth.z ? 0 : depth.y <= depth.z ? 1 : 2;
             Vector3 n = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
             float push = Vector3.Dot(depth, n);
@@ -252,7 +247,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material own;
-        public Material material { get => own ??= new Material(); set => own = value; }
+        public Material material => own ??= new Material();
 
         internal override Component CloneFor(GameObject owner)
         {
@@ -267,7 +262,6 @@ namespace UnityEngine
         Vector3[] positions = new Vector3[2];
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
 
         internal override Component CloneFor(GameObject owner)
         {
@@ -280,10 +274,9 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         bool emitting = true;
-        float seconds = 1f;
 
         public EmissionModule emission => new EmissionModule(this);
-        public MainModule main => new MainModule(this);
+        public MainModule main => new MainModule();
 
         public struct EmissionModule
         {
@@ -292,17 +285,16 @@ namespace UnityEngine
             public bool enabled { get => system.emitting; set => system.emitting = value; }
         }
 
+        // Every system here lasts a second.
         public struct MainModule
         {
-            readonly ParticleSystem system;
-            internal MainModule(ParticleSystem s) { system = s; }
-            public float duration { get => system.seconds; set => system.seconds = value; }
+            public float duration => 1f;
         }
     }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView => 60f;
 
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera") is GameObject g && g.GetComponent<Camera>() is Camera c && c.enabled ? c : null;
         // Nothing renders here, so no camera is current.
@@ -324,7 +316,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Space, Escape, A, D, S, T, W, LeftShift, LeftControl }
+    public enum KeyCode { Space, Escape, A, D, S, T, W, LeftShift, LeftControl }
 
     public static class Input
     {

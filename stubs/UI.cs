@@ -14,7 +14,6 @@ namespace UnityEngine
     namespace Events
     {
         public delegate void UnityAction();
-        public delegate void UnityAction<T0>(T0 arg0);
 
         /// <summary>Listeners added in code, and persistent ones (a target, a method name and its
         /// arguments) as a scene or prefab stores them; a copy of a prefab calls its own copies.</summary>
@@ -49,9 +48,7 @@ namespace UnityEngine
 
         public class UnityEvent<T0> : UnityEventBase
         {
-            readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-            public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-            public void Invoke(T0 arg0) { CallPersistent(); foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+            public void Invoke(T0 arg0) => CallPersistent();
         }
     }
 
