@@ -76,50 +76,30 @@ public static class Program
 
         Transform camera = GameObject.Find("Main Camera").transform;
         Say($"Camera at {camera.position}; turn it with the right mouse button:");
-        Input.PressMouse(1);
-        for (int i = 0; i < 10; i++)
-        {
-            Input.SetAxis("Mouse X", 4);
-            Engine.Step();
-        }
-        Input.ReleaseMouse(1);
+        Turn(40, 0);
         Say($"  camera at {camera.position}, {Vector3.Distance(camera.position, Player.transform.position):F1} from the player");
         Turn(-40, 0);
         Say($"  and back: camera at {camera.position}");
-        for (int i = 0; i < 3; i++)
-        {
-            Input.SetAxis("Mouse ScrollWheel", -0.1f);
-            Engine.Step();
-        }
+        Scroll(-0.1f, 3);
         Say($"Scroll down three times: camera {Vector3.Distance(camera.position, Player.transform.position):F1} from the player, {Label(GameObject.Find("Time Scale").transform)}, fixed step {Time.fixedDeltaTime:F3}");
-        for (int i = 0; i < 3; i++)
-        {
-            Input.SetAxis("Mouse ScrollWheel", 0.1f);
-            Engine.Step();
-        }
+        Scroll(0.1f, 3);
         Say($"Scroll up three times: camera {Vector3.Distance(camera.position, Player.transform.position):F1} from the player, {Label(GameObject.Find("Time Scale").transform)}");
 
         Say("The session puts the player on the shadow platform (layer 13):");
         Player.transform.position = GameObject.Find("Shadow Platform").transform.position + new Vector3(0, 1, 0);
         Frames(10);
         Say("  " + Where());
-        Input.Press(KeyCode.LeftControl);
-        Frames(40);
-        Input.Release(KeyCode.LeftControl);
+        Hold(KeyCode.LeftControl, 40);
         Say("  Left Ctrl held for 0.8 s, it falls through to the start platform: " + Where());
         Hold(KeyCode.S, 70);
         Hold(KeyCode.LeftShift, 60);
         Say("  S walks it back out from under, Left Shift stops it: " + Where());
 
         Say("Escape pauses:");
-        Input.Press(KeyCode.Escape);
-        Engine.Step();
-        Input.Release(KeyCode.Escape);
+        Hold(KeyCode.Escape, 1);
         Frames(2);
         Say($"  time scale {Time.timeScale}; missions: " + Show(GameObject.Find("Pause Panel").transform.Find("Missions")));
-        Input.Press(KeyCode.Escape);
-        Engine.Step();
-        Input.Release(KeyCode.Escape);
+        Hold(KeyCode.Escape, 1);
         Say($"Escape again resumes: time scale {Time.timeScale}, pause menu shown {GameObject.Find("Pause").transform.GetChild(0).gameObject.activeSelf}");
     }
 
@@ -128,9 +108,7 @@ public static class Program
         if (!Player)
             return;
         Say("Pause and quit to the menu:");
-        Input.Press(KeyCode.Escape);
-        Engine.Step();
-        Input.Release(KeyCode.Escape);
+        Hold(KeyCode.Escape, 1);
         Click(GameObject.Find("Pause Panel").transform.Find("Quit").GetComponent<Button>());
         Frames(2);
         Say($"  back in the menu: {GameObject.Find("EventSystem") != null}, time scale {Time.timeScale}");
@@ -147,6 +125,15 @@ public static class Program
             RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(p), 90);
             return hits.Length > 0 && hits[0].transform.IsChildOf(d.transform);
         });
+
+    static void Scroll(float amount, int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Input.SetAxis("Mouse ScrollWheel", amount);
+            Engine.Step();
+        }
+    }
 
     static void Turn(float x, float y)
     {
@@ -169,9 +156,7 @@ public static class Program
     static void Lock(GameObject target)
     {
         Aim(target);
-        Input.Press(KeyCode.T);
-        Engine.Step();
-        Input.Release(KeyCode.T);
+        Hold(KeyCode.T, 1);
         Engine.Step();
     }
 

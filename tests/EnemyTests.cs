@@ -99,8 +99,7 @@ public class EnemyTests
     {
         GameObject player = Game();
         Quiet();
-        Static.active_missions.Clear();
-        Static.active_missions.Add(new Static.Mission { mission_type = typeof(Missions.Kill_Enemies), target = 10 });
+        OnlyMission(typeof(Missions.Kill_Enemies), 10);
         Static.cubes.cubes[0].xp = 50;
         GameObject drone = Spawn(Generator.fighters[7], new Vector3(0, 20, 20)), rambo = Spawn(Generator.rambo[0], new Vector3(3, 1, 0));
         Engine.Step();

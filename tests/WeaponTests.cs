@@ -42,8 +42,7 @@ public class WeaponTests
     {
         GameObject player = Game(() => { Research(7, true); Research(2); Research(3); });
         Quiet();
-        Static.active_missions.Clear();
-        Static.active_missions.Add(new Static.Mission { mission_type = typeof(Missions.Deal_Damage), target = 1000 });
+        OnlyMission(typeof(Missions.Deal_Damage), 1000);
         GameObject drone = Spawn(Generator.fighters[0], new Vector3(6, 3, 12));
         Scenes.Frames(25);
         AimAt(drone.transform.position);
@@ -150,8 +149,7 @@ public class WeaponTests
     {
         GameObject player = Game(() => { Research(22, true); Static.cubes.cubes[0].level = 1; });
         Quiet();
-        Static.active_missions.Clear();
-        Static.active_missions.Add(new Static.Mission { mission_type = typeof(Missions.Block), target = 5 });
+        OnlyMission(typeof(Missions.Block), 5);
         Input.Press(KeyCode.LeftShift);
         Scenes.Frames(200);
         Assert.Null(player.transform.Find("Invincibility Shield(Clone)"));

@@ -78,6 +78,13 @@ public static class World
 
     public static float Life(GameObject drone) => drone.GetComponent<Health>().GetHealth() + drone.GetComponent<Health>().GetShield();
 
+    // The one active mission, of the given type.
+    public static void OnlyMission(System.Type type, float target)
+    {
+        Static.active_missions.Clear();
+        Static.active_missions.Add(new Static.Mission { mission_type = type, target = target });
+    }
+
     public static void Research(int index, bool select = false)
     {
         Static.research[index].level = 1;
