@@ -23,6 +23,7 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 back => new Vector3(0, 0, -1);
 
+        internal float this[int axis] => axis == 0 ? x : axis == 1 ? y : z;
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 

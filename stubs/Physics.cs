@@ -113,8 +113,7 @@ namespace UnityEngine
                 bool miss = false;
                 for (int a = 0; a < 3 && !miss; a++)
                 {
-                    float oa = a == 0 ? o.x : a == 1 ? o.y : o.z, da = a == 0 ? d.x : a == 1 ? d.y : d.z;
-                    float la = a == 0 ? lo.x : a == 1 ? lo.y : lo.z, ha = a == 0 ? hi.x : a == 1 ? hi.y : hi.z;
+                    float oa = o[a], da = d[a], la = lo[a], ha = hi[a];
                     if (Math.Abs(da) < 1e-8f)
                         miss = oa < la || oa > ha;
                     else
