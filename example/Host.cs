@@ -25,6 +25,12 @@ public static partial class Scenes
     public static void LeftClick(float x, float y)
     {
         Input.mousePosition = new Vector3(x, y, 0);
+        LeftClick();
+    }
+
+    // A left click where the mouse is: pressed for one frame.
+    public static void LeftClick()
+    {
         Input.PressMouse(0);
         Engine.Step();
         Input.ReleaseMouse(0);

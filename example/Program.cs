@@ -191,9 +191,7 @@ public static class Program
         {
             Frames(25);
             Lock(drone);
-            Input.PressMouse(0);
-            Engine.Step();
-            Input.ReleaseMouse(0);
+            LeftClick();
             Say($"  left click {shot}: {UnityEngine.Object.FindObjectsOfType<homing_missiles>().Length} missile(s) flying");
             Frames(25);
             Say($"  {drone.name}: {Life(health)}");

@@ -23,11 +23,11 @@ public class WeaponTests
         Quiet();
         GameObject drone = Spawn(Generator.supports[0], new Vector3(6, 4, 15));
         AimAt(drone.transform.position);
-        LeftClick();
+        Scenes.LeftClick();
         Assert.Empty(Missiles());
         Scenes.Frames(25);
-        LeftClick();
-        LeftClick();
+        Scenes.LeftClick();
+        Scenes.LeftClick();
         Assert.Equal(3, Missiles().Length);
         Scenes.Frames(30);
         Assert.Equal(20f, Life(drone), 0);
@@ -48,7 +48,7 @@ public class WeaponTests
         AimAt(drone.transform.position);
         Press(KeyCode.T);
         AimAt(new Vector3(-6, 3, 12));
-        LeftClick();
+        Scenes.LeftClick();
         GameObject missile = Missiles()[0].gameObject;
         Vector3 before = missile.transform.forward;
         Scenes.Frames(10);

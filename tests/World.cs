@@ -60,13 +60,6 @@ public static class World
 
     public static void AimAt(Vector3 position) => Input.mousePosition = Camera.main.WorldToScreenPoint(position);
 
-    public static void LeftClick()
-    {
-        Input.PressMouse(0);
-        Engine.Step();
-        Input.ReleaseMouse(0);
-    }
-
     // The generated drones and platforms leave the scene quietly: no messages, no rewards.
     public static void Quiet()
     {
