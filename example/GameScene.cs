@@ -162,6 +162,7 @@ public static partial class Scenes
         bars.xptext = Text("XP", bars.transform);
         bars.moneytext = Text("Money", bars.transform);
         bars.LockOn = Ui("LockOn", bars.transform);
+        bars.LockOn.SetActive(false);
         bars.LockOnDistanceText = Text("Distance", bars.LockOn.transform);
         bars.LockOnDurationText = Text("Duration", bars.LockOn.transform);
         bars.LockOnHPText = Text("HP", bars.LockOn.transform);

@@ -175,11 +175,12 @@ public class GameTests
     [Fact]
     public void G18_the_hud_shows_health_shield_thrust_xp_money_and_lock_on()
     {
+        Game();
+        Assert.False(Find("HUD").Find("LockOn").gameObject.activeSelf);
         GameObject player = Game(() => Research(7, true));
         Transform hud = Find("HUD");
         Assert.Equal(new[] { "HP: 100/100", "Sh: 0/0", "Lvl: 0  XP: 0/100", "Money: 999999" },
             new[] { "Health", "Shield", "XP", "Money" }.Select(n => Text(hud.Find(n))));
-        Assert.False(hud.Find("LockOn").gameObject.activeSelf);
         player.GetComponent<Health>().TakeDamage(40);
         player.GetComponent<Player_Movement>().thrust = 1;
         player.GetComponent<LockOn>().targets.Add(new LockOn.Target(Find("Start Platform")));
