@@ -166,6 +166,7 @@ public static partial class Scenes
         bars.LockOnDistanceText = Text("Distance", bars.LockOn.transform);
         bars.LockOnDurationText = Text("Duration", bars.LockOn.transform);
         bars.LockOnHPText = Text("HP", bars.LockOn.transform);
+        MakeButton("Menu", canvas, "Menu", 60, 690).onClick.AddPersistentListener(canvas.gameObject.AddComponent<Change_Scene_Button>(), "Change_Scene", "Menu");
         Ui("Time Scale", canvas).AddComponent<TextMeshProUGUI>().gameObject.AddComponent<AdjustTimeScale>();
 
         Pause_Menu pause = Ui("Pause", canvas).AddComponent<Pause_Menu>();

@@ -35,6 +35,14 @@ public static class Program
             Weapons();
             PauseAndQuit();
         }
+        Say("== Play, and leave by the HUD's Menu button (Change_Scene, no save)");
+        Click(GameObject.Find("Play").GetComponent<Button>());
+        Click(GameObject.Find("Menu").GetComponent<Button>());
+        Say($"  loaded {(GameObject.Find("EventSystem") ? "Menu" : "Game")}");
+        Click(GameObject.Find("Quit").GetComponent<Button>());
+        float time = Time.time;
+        Frames(3);
+        Say($"Quit: {(Engine.quit && Time.time == time ? "the program has ended" : "still running")}.");
     }
 
     static GameObject Player => GameObject.FindGameObjectWithTag("Player");

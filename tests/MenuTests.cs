@@ -132,17 +132,17 @@ public class MenuTests
     {
         string dir = Menu();
         File.Delete(Path.Combine(dir, "saves.dat"));
-        Change_Scene_Button scene = Find("Side Menu").GetComponent<Change_Scene_Button>();
         Scenes.Click(Button(Find("Play")));
         Assert.True(File.Exists(Path.Combine(dir, "saves.dat")));
         Assert.NotNull(GameObject.Find("World"));
 
-        scene.Change_Scene("Menu");
-        Assert.Null(GameObject.Find("EventSystem"));
-        Engine.Step();
+        Scenes.Click(Button(Find("Menu")));
         Assert.NotNull(GameObject.Find("EventSystem"));
         Scenes.Click(Button(Find("Quit")));
+        float time = Time.time;
+        Engine.Step();
         Assert.True(Engine.quit);
+        Assert.Equal(time, Time.time);
     }
 
     [Fact]
