@@ -131,7 +131,7 @@ public static class Program
             if (p.z <= 0 || p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height)
                 return false;
             RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(p), 90);
-            return hits.Length > 0 && hits[0].transform.IsChildOf(d.transform);
+            return hits.Length > 0 && hits.OrderBy(h => h.distance).First().transform.IsChildOf(d.transform);
         });
 
     static void Scroll(float amount, int frames)

@@ -72,7 +72,7 @@ public class LockOn : MonoBehaviour
     /// <summary>
     /// Cascades missiles along the list: each target gives up the newer half of its missiles,
     /// rounded up, to the next target, and the last target's half goes to the new one. For example,
-    /// counts 3 and 2 become 1, 3 and 1.
+    /// counts 3 and 2 become 1, 2 and 2.
     /// </summary>
     void Realocate_Missiles(Transform new_target){
 
@@ -89,9 +89,8 @@ public class LockOn : MonoBehaviour
 
             if(target.missiles.Count > 1){
 
-                // The bound is recomputed as the list shrinks. With 5 missiles, i=0 gives bound 3
-                // and i=1 gives bound 2, so two move, not three.
-                for(int i = 0; i < (target.missiles.Count + 1) / 2; i++){
+                // The bound is taken once, before the list shrinks, so 5 missiles move 3.
+                for(int i = 0, half = (target.missiles.Count + 1) / 2; i < half; i++){
                     missiles_temp.Add( target.missiles[target.missiles.Count - 1] );
                     target.missiles.RemoveAt(target.missiles.Count - 1);
                 }
@@ -160,11 +159,13 @@ public class LockOn : MonoBehaviour
 
         if(Input.GetKeyDown("t")){
             RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition), lock_range);
+            // RaycastAll returns the hits in no set order, so they are sorted nearest first.
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
-            // Takes the first hit that is not semi-transparent. A platform stops the search, so
-            // enemies behind it cannot be locked.
+            // Takes the first hit that is not semi-transparent; one with no renderer counts as
+            // opaque. A platform stops the search, so enemies behind it cannot be locked.
             foreach(RaycastHit hit in hits)
-                if(hit.transform.GetComponent<Renderer>().material.color.a != 0.2f){
+                if(!hit.transform.GetComponent<Renderer>() || hit.transform.GetComponent<Renderer>().material.color.a != 0.2f){
                     Transform t = hit.transform;
 
                     while(t.transform.parent)
@@ -174,6 +175,10 @@ public class LockOn : MonoBehaviour
                         break;
 
                     if(t.tag == "Enemy"){
+
+                        // An enemy that is already locked is not locked again.
+                        if(targets.Exists(target => target.t == t))
+                            break;
 
                         // At capacity, the oldest lock is dropped to make room.
                         if(targets.Count >= max_targets)
@@ -203,7 +208,8 @@ public class LockOn : MonoBehaviour
                 while(pos.transform.parent)
                     pos = pos.parent;
 
-                if(pos.tag == "Enemy" && Vector3.Distance(pos.position, transform.position) < dist){
+                // Enemies already locked are skipped, so each lock takes a new one.
+                if(pos.tag == "Enemy" && !targets.Exists(target => target.t == pos) && Vector3.Distance(pos.position, transform.position) < dist){
                     dist = Vector3.Distance(pos.position, transform.position);
                     closest = pos;
                 }

@@ -33,13 +33,15 @@ public class Shooting_Missiles : MonoBehaviour
 
             Vector3 goal_dist = ray.direction;
 
-            // Aims at the first opaque hit. Without one, the missile follows the plain camera ray
-            // direction.
+            // Aims at the first opaque hit; one with no renderer counts as opaque. Without one, the
+            // missile follows the plain camera ray direction.
             RaycastHit[] hits = Physics.RaycastAll(ray, 1000f);
+            // RaycastAll returns the hits in no set order, so they are sorted nearest first.
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
             foreach(RaycastHit h in hits)
                 if(h.transform.GetComponent<Collider>() != null)
-                    if(h.transform.GetComponent<Renderer>().material.color.a != 0.2f){
+                    if(!h.transform.GetComponent<Renderer>() || h.transform.GetComponent<Renderer>().material.color.a != 0.2f){
                         goal_dist = (h.point - transform.position).normalized;
                         break;
                     }

@@ -101,7 +101,8 @@ namespace UnityEngine
             return (p - position).magnitude <= radius;
         }).ToArray();
 
-        /// <summary>Every collider the ray enters within maxDistance, nearest first; triggers included.</summary>
+        /// <summary>Every collider the ray enters within maxDistance, in no set order (as in Unity);
+        /// triggers included.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
@@ -128,7 +129,7 @@ namespace UnityEngine
                 if (!miss && !inside)
                     hits.Add(new RaycastHit { transform = c.transform, point = o + d * near, distance = near });
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return hits.ToArray();
         }
 
         /// <summary>One fixed step: bodies move, then each touching pair with a body on one side is

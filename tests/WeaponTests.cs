@@ -19,7 +19,7 @@ public class WeaponTests
     [Fact]
     public void G5_a_click_fires_after_the_reload_toward_what_is_under_the_mouse_and_missiles_expire()
     {
-        Game(() => Static.research[2].level = 2);
+        GameObject player = Game(() => Static.research[2].level = 2);
         Quiet();
         GameObject drone = Spawn(Generator.supports[0], new Vector3(6, 4, 15));
         AimAt(drone.transform.position);
@@ -35,6 +35,20 @@ public class WeaponTests
         Assert.NotEmpty(Missiles());
         Scenes.Frames(2);
         Assert.Empty(Missiles());
+
+        // The nearest hit is aimed at, not a platform behind it; a hit with no renderer counts as opaque.
+        Transform platform = Find("Shadow Platform");
+        platform.position = drone.transform.position + (drone.transform.position - Camera.main.transform.position) * 2;
+        Scenes.LeftClick();
+        Vector3 aim = Missiles()[0].transform.forward;
+        Assert.True(Vector3.Angle(aim, drone.transform.position - player.transform.position) < Vector3.Angle(aim, platform.position - player.transform.position));
+        Scenes.Frames(25);
+        GameObject trigger = new GameObject("Trigger");
+        trigger.AddComponent<BoxCollider>();
+        trigger.transform.position = (Camera.main.transform.position + drone.transform.position) / 2;
+        int flying = Missiles().Length;
+        Scenes.LeftClick();
+        Assert.Equal(flying + 3, Missiles().Length);
     }
 
     [Fact]
@@ -65,16 +79,21 @@ public class WeaponTests
     }
 
     [Fact]
-    public void G7_t_locks_the_enemy_under_the_mouse_up_to_capacity_and_locks_time_out()
+    public void G7_t_locks_the_nearest_enemy_under_the_mouse_once_up_to_capacity_and_locks_time_out()
     {
         GameObject player = Game(() => Research(7, true));
         Quiet();
         LockOn lockOn = player.GetComponent<LockOn>();
         GameObject first = Spawn(Generator.supports[0], new Vector3(5, 3, 12)), second = Spawn(Generator.supports[0], new Vector3(-5, 3, 12));
         Engine.Step();
+        // A hit with no renderer in front counts as opaque; a platform behind does not block.
+        GameObject trigger = new GameObject("Trigger");
+        trigger.AddComponent<BoxCollider>();
+        trigger.transform.position = (Camera.main.transform.position + first.transform.position) / 2;
         AimAt(first.transform.position);
         Press(KeyCode.T);
         Assert.Same(first.transform, lockOn.targets.Single().t);
+        Find("Shadow Platform").position = second.transform.position + (second.transform.position - Camera.main.transform.position) / 2;
         AimAt(second.transform.position);
         Press(KeyCode.T);
         Assert.Same(second.transform, lockOn.targets.Single().t);
@@ -88,7 +107,7 @@ public class WeaponTests
     }
 
     [Fact]
-    public void G7_auto_lock_takes_the_nearest_enemy_in_range_and_missiles_spread_over_the_targets()
+    public void G7_auto_lock_takes_the_nearest_unlocked_enemy_in_range_and_missiles_spread_over_the_targets()
     {
         GameObject player = Game(() => { Research(7, true); Research(11); Research(10); });
         Quiet();
@@ -96,16 +115,25 @@ public class WeaponTests
         GameObject near = Spawn(Generator.supports[0], new Vector3(0, 3, 20)), far = Spawn(Generator.supports[0], new Vector3(0, 3, 40));
         Scenes.Frames(110);
         Assert.Same(near.transform, lockOn.targets.Single().t);
-        AimAt(far.transform.position);
+        // Neither T nor the next auto lock locks an enemy twice; the new lock takes half of 3 missiles.
+        AimAt(near.transform.position);
         Press(KeyCode.T);
-        Assert.Equal(new[] { near.transform, far.transform }, lockOn.targets.Select(t => t.t));
-        GameObject a = new GameObject("a"), b = new GameObject("b");
-        lockOn.targets[0].missiles.Add(a);
-        Assert.Same(far.transform, lockOn.Get_Target(b));
+        Assert.Single(lockOn.targets);
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject idle = Missile(player, Vector3.zero, Vector3.forward);
+            idle.SetActive(false);
+            lockOn.targets[0].missiles.Add(idle);
+        }
+        Scenes.Frames(100);
+        Assert.Equal(new[] { near, far }, lockOn.targets.Select(t => t.t.gameObject));
+        Assert.Equal((1, 2), (lockOn.targets[0].missiles.Count, lockOn.targets[1].missiles.Count));
+        GameObject b = new GameObject("b");
+        Assert.Same(near.transform, lockOn.Get_Target(b));
         Object.Destroy(b);
         Engine.Step();
         lockOn.Remove_Missile();
-        Assert.Equal((1, 0), (lockOn.targets[0].missiles.Count, lockOn.targets[1].missiles.Count));
+        Assert.Equal((1, 2), (lockOn.targets[0].missiles.Count, lockOn.targets[1].missiles.Count));
     }
 
     [Fact]
