@@ -128,10 +128,10 @@ public class world_generator : MonoBehaviour
                     random = Random.Range(0f, 100f);
 
                     if (random < bad_neutral_good_chance.x)     //bad
-                        GameObject.Instantiate(bad[lvl], destination, Quaternion.LookRotation(player.transform.position));
+                        GameObject.Instantiate(bad[lvl], destination, Quaternion.LookRotation(player.transform.position - destination));
                     else if (random < bad_neutral_good_chance.x + bad_neutral_good_chance.y)      //neutral
-                        GameObject.Instantiate(neutral[lvl], destination, Quaternion.LookRotation(player.transform.position));
-                    else GameObject.Instantiate(good[lvl], destination, Quaternion.LookRotation(player.transform.position));       //good
+                        GameObject.Instantiate(neutral[lvl], destination, Quaternion.LookRotation(player.transform.position - destination));
+                    else GameObject.Instantiate(good[lvl], destination, Quaternion.LookRotation(player.transform.position - destination));       //good
                 }
                 // Moves min_distance height units. Each unit also rolls spawn, so a success on any
                 // intermediate unit forces a spawn at the next stop.
@@ -190,10 +190,10 @@ public class world_generator : MonoBehaviour
                     random = Random.Range(0f, 100f);
 
                     if (random < fighter_support_rambo_chance.x)     //fighter
-                        GameObject.Instantiate(fighters[lvl], destination, Quaternion.LookRotation(player.transform.position));
+                        GameObject.Instantiate(fighters[lvl], destination, Quaternion.LookRotation(player.transform.position - destination));
                     else if (random < fighter_support_rambo_chance.x + fighter_support_rambo_chance.y)      //support
-                        GameObject.Instantiate(supports[lvl], destination, Quaternion.LookRotation(player.transform.position));
-                    else GameObject.Instantiate(rambo[lvl], destination, Quaternion.LookRotation(player.transform.position));       //rambo
+                        GameObject.Instantiate(supports[lvl], destination, Quaternion.LookRotation(player.transform.position - destination));
+                    else GameObject.Instantiate(rambo[lvl], destination, Quaternion.LookRotation(player.transform.position - destination));       //rambo
                 }
                 current_height += drone.height_unit;
                 spawn_chance += spawn_unit;
