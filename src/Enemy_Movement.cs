@@ -35,7 +35,9 @@ public class Enemy_Movement : MonoBehaviour
 
     private void FixedUpdate()
     {
-        Vector3 target = GameObject.FindGameObjectWithTag("Player").transform.position;
+        // Once the player is gone the drone keeps its facing and goes on moving.
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
+        Vector3 target = player ? player.transform.position : transform.position + transform.forward;
 
         //look at player
         Quaternion look_rotation = Quaternion.LookRotation(target - transform.position);

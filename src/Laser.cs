@@ -33,9 +33,9 @@ public class Laser : MonoBehaviour
 
         foreach (LockOn.Target t in lockon.targets)
         {
-            // Only locked targets within distance of the craft are hit. Each one takes shield-only
-            // damage per second.
-            if (Vector3.Distance(t.t.position, transform.position) <= distance)
+            // Only locked targets within distance of the craft are hit, skipping one destroyed before
+            // LockOn drops it. Each one takes shield-only damage per second.
+            if (t.t && Vector3.Distance(t.t.position, transform.position) <= distance)
             {
                 LineRenderer line = Instantiate(laser_template).GetComponent<LineRenderer>();
                 lasers.Add(line.gameObject);

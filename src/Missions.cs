@@ -267,8 +267,8 @@ public class Missions : MonoBehaviour
     };
 
     /// <summary>
-    /// Counts kills per enemy name, capped at 100. The first kill of an unknown name only registers
-    /// it with killed = 0, so that kill is not counted.
+    /// Counts kills per enemy name, capped at 100. The first kill of an unknown name registers it
+    /// with killed = 1.
     /// </summary>
     public static void Add_Kill(string name)
     {
@@ -282,7 +282,7 @@ public class Missions : MonoBehaviour
                 break;
             }
         if(!found)
-            drones.Add(new Drone(name));
+            drones.Add(new Drone(name) { killed = 1 });
     }
 
     /// <summary>

@@ -86,13 +86,13 @@ public class Player : MonoBehaviour
 
     /// <summary>
     /// Saves progress and returns to the menu when the player object is destroyed. The try block
-    /// covers there being no current camera or no cameracontrol on it.
+    /// covers there being no main camera or no cameracontrol on it.
     /// </summary>
     void OnDestroy(){
         Save();
 
         try{
-            Camera.current.GetComponent<cameracontrol>().enabled = false;
+            Camera.main.GetComponent<cameracontrol>().enabled = false;
         }
         catch{};
 

@@ -26,8 +26,12 @@ public class Shooting_missiles_enemy : MonoBehaviour
 
     void Update()
     {
-        Vector3 object_direction = GameObject.FindGameObjectWithTag("Player").transform.position - transform.position;
-        Vector3 player_direction = transform.position - GameObject.FindGameObjectWithTag("Player").transform.position;
+        // Nothing to aim at once the player is gone.
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
+        if (!player)
+            return;
+        Vector3 object_direction = player.transform.position - transform.position;
+        Vector3 player_direction = transform.position - player.transform.position;
 
         // The cooldown counts down every frame, whether or not the player is visible.
         maxattackspeed -= Time.deltaTime;

@@ -79,7 +79,7 @@ public class UpgradeButton : MonoBehaviour
                         transform.GetChild(nr + 2).GetChild(0).GetComponent<TextMeshProUGUI>().text
                         = "LVL " + (nr + 2).ToString();
                         transform.GetChild(nr + 2).GetComponent<Image>().color
-                        = lockedtext;
+                        = lockedback;
                     }
                 }
             }

@@ -42,8 +42,8 @@ public class UpgradesScript : MonoBehaviour
             height += button.GetComponent<RectTransform>().sizeDelta.y;
             height += GetComponent<VerticalLayoutGroup>().spacing;
 
-            // Child i shows up.values[i-1]. A level can be bought once the level before it is
-            // bought and cube.level >= i-1.
+            // Child i shows up.values[i-1]. A level can be bought once the level before it, if
+            // any, is bought and cube.level >= i-1.
             for(int i =1;i<button.transform.childCount;i++)
             {
                 // Checked first, so the selected level shows Selected rather than Bought.
@@ -61,9 +61,9 @@ public class UpgradesScript : MonoBehaviour
                     button.transform.GetChild(i).Find("Text").GetComponent<TextMeshProUGUI>().color = UpgradeButton.boughttext;
                     button.transform.GetChild(i).GetComponent<Image>().color = UpgradeButton.boughtback;
                 }
-                else if (up.values[i - 2].bought)
+                else if (i == 1 || up.values[i - 2].bought)
                 {
-                    //current not bought previous bought
+                    //current not bought previous bought, or the first level
                     if (cube.level >= i-1)
                     {
                         //unlocked

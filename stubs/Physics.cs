@@ -297,8 +297,6 @@ namespace UnityEngine
         public float fieldOfView => 60f;
 
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera") is GameObject g && g.GetComponent<Camera>() is Camera c && c.enabled ? c : null;
-        // Nothing renders here, so no camera is current.
-        public static Camera current => null;
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
