@@ -63,10 +63,10 @@ public class Research : MonoBehaviour
 
         foreach (Static.Effect e in research.effects)
         {
-            GameObject _ = Instantiate(panel_template, effects.transform);
+            GameObject panel = Instantiate(panel_template, effects.transform);
 
-            _.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = e.name;
-            _.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = e.values_text[research.level];
+            panel.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = e.name;
+            panel.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = e.values_text[research.level];
         }
         SetSize(effects);
         SetSize(effects.transform.parent.gameObject);
@@ -77,11 +77,11 @@ public class Research : MonoBehaviour
             next_level.transform.parent.gameObject.SetActive(true);
             foreach (Static.Effect e in research.effects)
             {
-                GameObject _ = Instantiate(panel_template, next_level.transform);
+                GameObject panel = Instantiate(panel_template, next_level.transform);
 
-                _.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = e.name;
+                panel.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = e.name;
                 // Reads values_text at level+1, so each effect needs prices.Count+1 texts.
-                _.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = e.values_text[research.level + 1];
+                panel.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = e.values_text[research.level + 1];
             }
         }
         SetSize(next_level);
@@ -91,27 +91,27 @@ public class Research : MonoBehaviour
         if(research.level < research.prices.Count)
         {
             requirements.transform.parent.gameObject.SetActive(true);
-            GameObject _ = Instantiate(panel_template, requirements.transform);
+            GameObject panel = Instantiate(panel_template, requirements.transform);
 
-            _.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = "TechBytes";
-            _.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = research.prices[research.level].ToString();
+            panel.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = "TechBytes";
+            panel.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = research.prices[research.level].ToString();
 
             if(research.level == 0)
             {
                 if(research.cube_req.Count != 0)
                 {
-                    GameObject __ = Instantiate(panel_template, requirements.transform);
+                    GameObject requirement_panel = Instantiate(panel_template, requirements.transform);
 
-                    __.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = Static.cubes.cubes[research.cube_req[cube_index].cube_index].name + " level";
-                    __.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = research.cube_req[cube_index].cube_level.ToString();
+                    requirement_panel.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = Static.cubes.cubes[research.cube_req[cube_index].cube_index].name + " level";
+                    requirement_panel.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = research.cube_req[cube_index].cube_level.ToString();
                 }
 
                 if(research.previous.index != -1)
                 {
-                    GameObject __ = Instantiate(panel_template, requirements.transform);
+                    GameObject requirement_panel = Instantiate(panel_template, requirements.transform);
 
-                    __.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = "Previous research level";
-                    __.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = research.previous.level.ToString();
+                    requirement_panel.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = "Previous research level";
+                    requirement_panel.transform.Find("Bonus").GetComponent<TextMeshProUGUI>().text = research.previous.level.ToString();
                 }
             }
         }

@@ -360,11 +360,11 @@ public class Static : MonoBehaviour
     /// </summary>
     public static int Available_Ability_Points()
     {
-        int _ = (int)Find_Tech_Value("Ability Points");
+        int points = (int)Find_Tech_Value("Ability Points");
         foreach (Research r in research)
             if (r.selectable && r.selected)
-                _ -= (int)r.effects[1].values[r.level];
-        return _;
+                points -= (int)r.effects[1].values[r.level];
+        return points;
     }
 
     // Start is called before the first frame update
