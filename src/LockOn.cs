@@ -41,12 +41,12 @@ public class LockOn : MonoBehaviour
         if(targets.Count == 0)
             return null;
 
-        int idx = targets[targets.Count - 1].missiles.Count;
+        int fewest = targets[targets.Count - 1].missiles.Count;
         int pos = targets.Count - 1;
 
         for(int i = targets.Count - 2; i >= 0; i--)
-            if(targets[i].missiles.Count < idx){
-                idx = targets[i].missiles.Count;
+            if(targets[i].missiles.Count < fewest){
+                fewest = targets[i].missiles.Count;
                 pos = i;
             }
 
@@ -203,15 +203,15 @@ public class LockOn : MonoBehaviour
             float dist = Mathf.Infinity;
 
             foreach (Collider hit in hits){
-                Transform pos = hit.transform;
+                Transform root = hit.transform;
 
-                while(pos.transform.parent)
-                    pos = pos.parent;
+                while(root.transform.parent)
+                    root = root.parent;
 
                 // Enemies already locked are skipped, so each lock takes a new one.
-                if(pos.tag == "Enemy" && !targets.Exists(target => target.t == pos) && Vector3.Distance(pos.position, transform.position) < dist){
-                    dist = Vector3.Distance(pos.position, transform.position);
-                    closest = pos;
+                if(root.tag == "Enemy" && !targets.Exists(target => target.t == root) && Vector3.Distance(root.position, transform.position) < dist){
+                    dist = Vector3.Distance(root.position, transform.position);
+                    closest = root;
                 }
 
             }

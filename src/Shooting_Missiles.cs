@@ -31,7 +31,7 @@ public class Shooting_Missiles : MonoBehaviour
 
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-            Vector3 goal_dist = ray.direction;
+            Vector3 goal_direction = ray.direction;
 
             // Aims at the first opaque hit; one with no renderer counts as opaque. Without one, the
             // missile follows the plain camera ray direction.
@@ -42,11 +42,11 @@ public class Shooting_Missiles : MonoBehaviour
             foreach(RaycastHit h in hits)
                 if(h.transform.GetComponent<Collider>() != null)
                     if(!h.transform.GetComponent<Renderer>() || h.transform.GetComponent<Renderer>().material.color.a != 0.2f){
-                        goal_dist = (h.point - transform.position).normalized;
+                        goal_direction = (h.point - transform.position).normalized;
                         break;
                     }
 
-            GameObject new_missile = Instantiate(missile, transform.position, Quaternion.LookRotation(goal_dist));
+            GameObject new_missile = Instantiate(missile, transform.position, Quaternion.LookRotation(goal_direction));
 
             new_missile.AddComponent<homing_missiles>().missile = missile;
 
@@ -55,7 +55,7 @@ public class Shooting_Missiles : MonoBehaviour
             // The first missile is already fired, so multishoot counts the total including it.
             for(int i = 1; i < multishoot; i++){
 
-                Quaternion rotation = Quaternion.LookRotation(goal_dist);
+                Quaternion rotation = Quaternion.LookRotation(goal_direction);
                 // Random values are added directly to the quaternion components. Unity normalizes
                 // the result when it is assigned as a rotation, so the spread is not a fixed ±30
                 // degrees.
