@@ -15,13 +15,13 @@ public class Shooting_missiles_enemy : MonoBehaviour
     public float damage;
     public float projectiletime;
     public float fov;
-    private float maxattackspeed;
-    private float maxattackspeed_randomrange;
+    private float cooldown;
+    private float random_delay;
 
     void Start()
     {
-        maxattackspeed = attackspeed;
-        maxattackspeed_randomrange = Random.Range(0f, attackspeed_randomrange);
+        cooldown = attackspeed;
+        random_delay = Random.Range(0f, attackspeed_randomrange);
     }
 
     void Update()
@@ -34,25 +34,25 @@ public class Shooting_missiles_enemy : MonoBehaviour
         Vector3 player_direction = transform.position - player.transform.position;
 
         // The cooldown counts down every frame, whether or not the player is visible.
-        maxattackspeed -= Time.deltaTime;
+        cooldown -= Time.deltaTime;
         // Vector3.Angle ranges 0 to 180, so fov is a half-angle, e.g. 30 gives a 60-degree cone.
-        if (maxattackspeed <= 0 && Vector3.Angle(transform.forward, object_direction) <= fov && player_direction.magnitude <= attackrange)
+        if (cooldown <= 0 && Vector3.Angle(transform.forward, object_direction) <= fov && player_direction.magnitude <= attackrange)
         {
             if (Vector3.Angle(transform.forward, object_direction) <= fov && player_direction.magnitude <= attackrange)
             {
                 // The random extra delay only runs down once the cooldown is over and the player
                 // is targetable.
-                maxattackspeed_randomrange -= Time.deltaTime;
+                random_delay -= Time.deltaTime;
             }
             else
             {
-                maxattackspeed_randomrange = Random.Range(0f, attackspeed_randomrange);//stops it attacking
+                random_delay = Random.Range(0f, attackspeed_randomrange);//stops it attacking
             }
-            if (maxattackspeed_randomrange <= 0)
+            if (random_delay <= 0)
             {
                 //reset attackspeeds
-                maxattackspeed = attackspeed;
-                maxattackspeed_randomrange = Random.Range(0f, attackspeed_randomrange);
+                cooldown = attackspeed;
+                random_delay = Random.Range(0f, attackspeed_randomrange);
 
                 //get game object
                 GameObject proj = Instantiate(missile);
@@ -82,8 +82,8 @@ public class Shooting_missiles_enemy : MonoBehaviour
         p = percent;
         attackspeed = attackspeed * 100 / percent;
         attackspeed_randomrange = attackspeed_randomrange * 100 / percent;
-        maxattackspeed = maxattackspeed * 100 / percent;
-        maxattackspeed_randomrange = maxattackspeed_randomrange * 100 / percent;
+        cooldown = cooldown * 100 / percent;
+        random_delay = random_delay * 100 / percent;
         Invoke("Un_Slow", 2f);
     }
     void Un_Slow()
@@ -92,7 +92,7 @@ public class Shooting_missiles_enemy : MonoBehaviour
         // Multiplying by the same p restores the values scaled in Slow.
         attackspeed = attackspeed * p / 100;
         attackspeed_randomrange = attackspeed_randomrange * p / 100;
-        maxattackspeed = maxattackspeed * p / 100;
-        maxattackspeed_randomrange = maxattackspeed_randomrange * p / 100;
+        cooldown = cooldown * p / 100;
+        random_delay = random_delay * p / 100;
     }
 }
