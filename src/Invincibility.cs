@@ -17,7 +17,7 @@ public class Invincibility : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        pm = base.GetComponent<Player_Movement>();
+        pm = GetComponent<Player_Movement>();
         // Inspector values are overwritten by tech values.
         maxDuration = Static.Find_Tech_Value("Invincibility Duration", "");
         maxCooldown = Static.Find_Tech_Value("Invincibility Cooldown", "");

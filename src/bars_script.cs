@@ -55,7 +55,7 @@ public class bars_script : MonoBehaviour
             if (cube.level < 9)
             {
                 xptext.text = "Lvl: " + cube.level.ToString() + "  XP: " + cube.xp.ToString() + "/" + cube.xp_req[cube.level].ToString();
-                xpbar.localScale = new Vector3((float)cube.xp / (float)cube.xp_req[cube.level], 1, 1);
+                xpbar.localScale = new Vector3((float)cube.xp / cube.xp_req[cube.level], 1, 1);
             }
             else
             {
